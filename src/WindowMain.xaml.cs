@@ -5,6 +5,7 @@ using System.ComponentModel;
 using System.Diagnostics;
 using System.Globalization;
 using System.IO;
+using System.Text.RegularExpressions;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Data;
@@ -1292,37 +1293,7 @@ namespace InteractiveApproach
                         }
                         else
                         {
-                            // Points are drawn on the 0-100 work scale, not in user units.
-                            Point3D auxiliaryPoint = ConvertRevertStandardScale(true, new Point3D(x, y, z), nadirPoint, idealPoint);
-                            BuildPoint(auxiliaryPoint, 2);
-                            // After BuildPoint, the last child is the new point and the child
-                            // before it is the previous object visual, which is removed before the
-                            // rebuild appends a new one.
-                            viewport.Children.RemoveAt(viewport.Children.Count - 2);
-                            // A drawn region is tied to the old object, so it is removed from its
-                            // slot at index 2.
-                            if (hasRegion) { viewport.Children.RemoveAt(2); hasRegion = false; btnExploreFindSolution.Visibility = Visibility.Collapsed; }
-
-                            if (currentStep == 1)
-                            {
-                                // Build second step object
-                                BuildSecondStepObject(auxiliaryPoint);
-                            }
-                            else
-                            {
-                                // Rebuild object
-                                BuildRemainingStepsObject(auxiliaryPoint);
-                                // Red faces are hidden again here, because
-                                // BuildRemainingStepsObject shows only yellow and green faces.
-                                for (int i = 0; i < faces.Count; i++)
-                                {
-                                    if (faces[i].ColourHierarchy == 1) { faces[i].IsDisplayed = false; }
-                                    else { faces[i].IsDisplayed = true; }
-                                }
-                            }
-
-                            currentStep++;
-                            labelTip.Content = "Tip: " + usedTexts[2];
+                            DrawNewPoint(new Point3D(x, y, z));
                             return;
                         }
                     }
@@ -1331,6 +1302,45 @@ namespace InteractiveApproach
                 else { MessageBox.Show("The value of the y-coordinate is incorrect."); }
             }
             else { MessageBox.Show("The value of the x-coordinate is incorrect."); }
+        }
+
+        /// <summary>
+        /// Draws a third or later point, given in user units, and splits the explored space at
+        /// it. Both an added point and a solution found by GLPK are drawn here.
+        /// </summary>
+        private void DrawNewPoint(Point3D point)
+        {
+            // Points are drawn on the 0-100 work scale, not in user units.
+            Point3D auxiliaryPoint = ConvertRevertStandardScale(true, point, nadirPoint, idealPoint);
+            BuildPoint(auxiliaryPoint, 2);
+            // After BuildPoint, the last child is the new point and the child
+            // before it is the previous object visual, which is removed before the
+            // rebuild appends a new one.
+            viewport.Children.RemoveAt(viewport.Children.Count - 2);
+            // A drawn region is tied to the old object, so it is removed from its
+            // slot at index 2.
+            if (hasRegion) { viewport.Children.RemoveAt(2); hasRegion = false; btnExploreFindSolution.Visibility = Visibility.Collapsed; }
+
+            if (currentStep == 1)
+            {
+                // Build second step object
+                BuildSecondStepObject(auxiliaryPoint);
+            }
+            else
+            {
+                // Rebuild object
+                BuildRemainingStepsObject(auxiliaryPoint);
+                // Red faces are hidden again here, because
+                // BuildRemainingStepsObject shows only yellow and green faces.
+                for (int i = 0; i < faces.Count; i++)
+                {
+                    if (faces[i].ColourHierarchy == 1) { faces[i].IsDisplayed = false; }
+                    else { faces[i].IsDisplayed = true; }
+                }
+            }
+
+            currentStep++;
+            labelTip.Content = "Tip: " + usedTexts[2];
         }
 
         private void buttonLookAtPoint_Click(object sender, RoutedEventArgs e)
@@ -1573,8 +1583,9 @@ namespace InteractiveApproach
         }
 
         /// <summary>
-        /// Clears the model text, resets both reference points and the face list, and removes every
-        /// child of the viewport. The next two accepted points then rebuild the scene from step 0.
+        /// Clears the model text, resets both reference points, the points list and the face list,
+        /// drops a drawn region, and leaves only the lights in the viewport. The next two accepted
+        /// points then rebuild the scene from step 0.
         /// </summary>
         private void btnNewModel_Click(object sender, RoutedEventArgs e)
         {
@@ -1585,9 +1596,14 @@ namespace InteractiveApproach
             nadirPointView = new Point3D(0, 0, 0);
             currentPoints.Clear();
             currentPointsString.Clear();
+            comboBoxPoints.Items.Clear();
             faces.Clear();
             currentStep = 0;
+            hasRegion = false;
+            btnExploreFindSolution.Visibility = Visibility.Collapsed;
             viewport.Children.Clear();
+            // The lights that WindowMain.xaml puts into the viewport go back in.
+            viewport.Children.Add(new DefaultLights());
         }
 
         private void btnLoadModel_Click(object sender, RoutedEventArgs e)
@@ -1625,6 +1641,44 @@ namespace InteractiveApproach
                 {
                     MessageBox.Show(ex.Message, System.Windows.Application.ResourceAssembly.GetName().Name, MessageBoxButton.OK, MessageBoxImage.Error);
                 }
+            }
+        }
+
+        /// <summary>
+        /// Solves the model of the Model page with GLPK. When a region is drawn, the three
+        /// objective values are bounded to it. A solution that RunGLPK takes is drawn as a new
+        /// point.
+        /// </summary>
+        private void btnSolveModel_Click(object sender, RoutedEventArgs e)
+        {
+            // RunGLPK appends its solution after the Ideal and Nadir Points, and the scene is only
+            // built once both are in.
+            if (currentPoints.Count < 2)
+            {
+                MessageBox.Show("The Ideal and Nadir Points must be inserted first.");
+                return;
+            }
+            string model = txtModel.Text;
+            if (hasRegion)
+            {
+                // The region corners are on the 0-100 work scale; the bounds are in user units.
+                Point3D corner1 = ConvertRevertStandardScale(false, regionPoint1, nadirPoint, idealPoint);
+                Point3D corner2 = ConvertRevertStandardScale(false, regionPoint2, nadirPoint, idealPoint);
+                string bounds = String.Format(CultureInfo.InvariantCulture, "$0{6}OF1_v >= {0}{6}OF1_v <= {1}{6}OF2_v >= {2}{6}OF2_v <= {3}{6}OF3_v >= {4}{6}OF3_v <= {5}",
+                    Math.Min(corner1.X, corner2.X), Math.Max(corner1.X, corner2.X), Math.Min(corner1.Y, corner2.Y), Math.Max(corner1.Y, corner2.Y), Math.Min(corner1.Z, corner2.Z), Math.Max(corner1.Z, corner2.Z), Environment.NewLine);
+                // The bounds go on the line after the Subject To keyword.
+                model = new Regex(@"subject\s+to", RegexOptions.IgnoreCase).Replace(model, bounds, 1);
+            }
+
+            if (RunGLPK(model))
+            {
+                // The solution is the last of currentPoints.
+                int count = currentPoints.Count - 1;
+                Point3D point = currentPoints[count];
+                currentPointsString.Add(new Point3DString("Point", Convert.ToByte(count), point.X, point.Y, point.Z));
+                comboBoxPoints.Items.Add(currentPointsString[count].Text);
+                comboBoxPoints.SelectedIndex = count;
+                DrawNewPoint(point);
             }
         }
 
@@ -1700,8 +1754,8 @@ namespace InteractiveApproach
                 // Check if there is a solution with the obtained values.
                 if (!infeasible)
                 {
-                    // CheckForDominance returns 0 when no earlier point is beaten on all three
-                    // objectives.
+                    // CheckForDominance returns 0 when no earlier point beats the new solution on
+                    // all three objectives.
                     if (CheckForDominance(new Point3D(OF1_value, OF2_value, OF3_value)) != 0)
                     {
                         MessageBox.Show("The newly obtained solution (OF 1: " + OF1_value + " | OF 2: " + OF2_value + " | OF 3: " + OF3_value + ") is dominated by an existing one. Please select another region.", "GLPK", MessageBoxButton.OK, MessageBoxImage.Warning);
@@ -1741,7 +1795,7 @@ namespace InteractiveApproach
         }
 
         /// <summary>
-        /// Returns the index of the last earlier point that the given point beats on all three
+        /// Returns the index of the last earlier point that beats the given point on all three
         /// objectives, or 0 if there is none. Indexes 0 and 1 are the Ideal and Nadir Points and
         /// are skipped, so 0 cannot be a real match.
         /// </summary>
@@ -1751,11 +1805,11 @@ namespace InteractiveApproach
 
             for (int i = 2; i < currentPoints.Count; i++)
             {
-                if (point.X > currentPoints[i].X)
+                if (currentPoints[i].X > point.X)
                 {
-                    if (point.Y > currentPoints[i].Y)
+                    if (currentPoints[i].Y > point.Y)
                     {
-                        if (point.Z > currentPoints[i].Z) { flag = i; }
+                        if (currentPoints[i].Z > point.Z) { flag = i; }
                     }
                 }
             }
@@ -1881,7 +1935,7 @@ namespace InteractiveApproach
             solution.Index = compareSolutions.Count;
             if (compareSolutions.Count == 0)
             {
-                _solutionComparerHeight = solution.GraphicalRepresentation.Height;
+                SolutionComparerHeight = solution.GraphicalRepresentation.Height;
             }
             compareSolutions.Add(solution);
         }
@@ -1908,9 +1962,9 @@ namespace InteractiveApproach
             }
             if (compareSolutions.Count > 0)
             {
-                _solutionComparerHeight = compareSolutions[0].GraphicalRepresentation.Height;
+                SolutionComparerHeight = compareSolutions[0].GraphicalRepresentation.Height;
             }
-            else { _solutionComparerHeight = 0; }
+            else { SolutionComparerHeight = 0; }
         }
 
         #endregion
