@@ -1,4 +1,5 @@
-// Stand-in for HelixToolkit.Wpf: the one material that Interactive Approach uses.
+// Stand-in for HelixToolkit.Wpf: the XAML namespace of its controls, and the one material that
+// Interactive Approach uses.
 using System.Windows.Markup;
 using System.Windows.Media;
 using System.Windows.Media.Media3D;
