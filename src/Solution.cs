@@ -146,6 +146,8 @@ namespace InteractiveApproach
             // image decodes from it.
             MemoryStream ms = new MemoryStream();
             Properties.Resources.DefaultGraphicalRepresentation.Save(ms);
+            // Saving leaves the stream at its end, and the image decodes from where it stands.
+            ms.Position = 0;
             // StreamSource can only be assigned between BeginInit and EndInit on a BitmapImage
             // that has not been initialised yet. That holds for the field's fresh instance, so
             // this method can run only once per instance.

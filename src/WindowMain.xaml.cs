@@ -1155,7 +1155,9 @@ namespace InteractiveApproach
         /// <param name="double2">The second double value.</param>
         private bool AreDoubleValuesEqual(double double1, double double2)
         {
-            double error = Math.Abs(double1 * 0.00001);
+            // Below a magnitude of 1 the margin stops shrinking, so a value of 0 still matches
+            // its rounded round trip through the work scale.
+            double error = Math.Max(Math.Abs(double1), 1) * 0.00001;
             if (Math.Abs(double1 - double2) <= error) { return true; }
             return false;
         }
@@ -1414,12 +1416,12 @@ namespace InteractiveApproach
                 message = "The value of the x-coordinate of the inserted Point must be between the Nadir and Ideal x-coordinate values [" + Math.Min(nadirPoint.X, idealPoint.X) + ", " + Math.Max(nadirPoint.X, idealPoint.X) + "].";
                 return message;
             }
-            else if ((isMaximization && (point.Y < nadirPoint.Y || point.Y > idealPoint.Y)) || (!isMaximization && (point.Y > nadirPoint.Y || point.X < idealPoint.X)))
+            else if ((isMaximization && (point.Y < nadirPoint.Y || point.Y > idealPoint.Y)) || (!isMaximization && (point.Y > nadirPoint.Y || point.Y < idealPoint.Y)))
             {
                 message = "The value of the y-coordinate of the inserted Point must be between the Nadir and Ideal y-coordinate values [" + Math.Min(nadirPoint.Y, idealPoint.Y) + ", " + Math.Max(nadirPoint.Y, idealPoint.Y) + "].";
                 return message;
             }
-            else if ((isMaximization && (point.Z < nadirPoint.Z || point.Z > idealPoint.Z)) || (!isMaximization && (point.Z > nadirPoint.Z || point.X < idealPoint.X)))
+            else if ((isMaximization && (point.Z < nadirPoint.Z || point.Z > idealPoint.Z)) || (!isMaximization && (point.Z > nadirPoint.Z || point.Z < idealPoint.Z)))
             {
                 message = "The value of the z-coordinate of the inserted Point must be between the Nadir and Ideal z-coordinate values [" + Math.Min(nadirPoint.Z, idealPoint.Z) + ", " + Math.Max(nadirPoint.Z, idealPoint.Z) + "].";
                 return message;
@@ -1482,7 +1484,7 @@ namespace InteractiveApproach
         /// <summary>
         /// Starts a region drag. A zero-size blue cube is inserted at index 2 and resized while the
         /// mouse moves. A previous region is removed first so index 2 always holds at most one
-        /// region cube.
+        /// region cube. hasRegion is set as soon as the cube is in.
         /// </summary>
         private void viewport_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
@@ -1493,7 +1495,7 @@ namespace InteractiveApproach
                     if (hasRegion) { viewport.Children.RemoveAt(2); hasRegion = false; btnExploreFindSolution.Visibility = Visibility.Collapsed; }
 
                     // FindNearestPoint gives no point when the click misses all geometry, and then
-                    // the cast throws. The catch leaves the state as before.
+                    // the cast throws. The catch then leaves no cube, and hasRegion stays false.
                     regionPoint1 = (Point3D)viewport.FindNearestPoint(e.GetPosition(viewport));
                     // The label gets the first corner and a line break. The second corner is
                     // appended when the mouse button is released.
@@ -1506,6 +1508,7 @@ namespace InteractiveApproach
                     cube.Width = 0;
                     cube.Length = 0;
                     viewport.Children.Insert(2, cube);
+                    hasRegion = true;
                 }
                 catch { }
             }
@@ -1513,11 +1516,11 @@ namespace InteractiveApproach
 
         /// <summary>
         /// Ends the drag. If the release misses the geometry, regionPoint2 keeps the last value set
-        /// during the move.
+        /// during the move. A press that drew no cube is ignored, and region mode stays on.
         /// </summary>
         private void viewport_MouseLeftButtonUp(object sender, MouseButtonEventArgs e)
         {
-            if (_isRegionToBeDefined && currentPoints.Count >= 2)
+            if (_isRegionToBeDefined && currentPoints.Count >= 2 && hasRegion)
             {
                 try { regionPoint2 = (Point3D)viewport.FindNearestPoint(e.GetPosition(viewport)); }
                 catch { /* Ignore */ }
@@ -1526,18 +1529,18 @@ namespace InteractiveApproach
                 tbtnDefineRegion.IsChecked = false;
                 Label label = labelDefinedRegion;
                 label.Content = String.Format("{0}{1} ; {2} ; {3}", label.Content, RoundNumber(regionPoint2.X), RoundNumber(regionPoint2.Y), RoundNumber(regionPoint2.Z));
-                hasRegion = true;
                 btnExploreFindSolution.Visibility = Visibility.Visible;
             }
         }
 
         /// <summary>
         /// While dragging, the cube at index 2 spans from regionPoint1 to the current point. Length
-        /// follows X, Width follows Y and Height follows Z.
+        /// follows X, Width follows Y and Height follows Z. Without a cube from the press, nothing is
+        /// resized.
         /// </summary>
         private void viewport_MouseMove(object sender, MouseEventArgs e)
         {
-            if (_isRegionToBeDefined && e.LeftButton == MouseButtonState.Pressed)
+            if (_isRegionToBeDefined && hasRegion && e.LeftButton == MouseButtonState.Pressed)
             {
                 try
                 {
@@ -1904,13 +1907,14 @@ namespace InteractiveApproach
         }
 
         /// <summary>
-        /// The menu items are enabled only when there is something for them to act on.
+        /// The menu items are enabled only when there is something for them to act on and a row is
+        /// selected.
         /// </summary>
         private void dgrdSolutionsData_ContextMenuOpening(object sender, ContextMenuEventArgs e)
         {
-            mnuiAddGraphicalRepresentation.IsEnabled = (currentSolutions.Count > 0) ? true : false;
-            mnuiAddToSolutionComparer.IsEnabled = (currentSolutions.Count > 0) ? true : false;
-            mnuiRemoveFromSolutionComparer.IsEnabled = (compareSolutions.Count > 0) ? true : false;
+            mnuiAddGraphicalRepresentation.IsEnabled = (currentSolutions.Count > 0 && dgrdSolutionsData.SelectedItem != null) ? true : false;
+            mnuiAddToSolutionComparer.IsEnabled = (currentSolutions.Count > 0 && dgrdSolutionsData.SelectedItem != null) ? true : false;
+            mnuiRemoveFromSolutionComparer.IsEnabled = (compareSolutions.Count > 0 && dgrdSolutionsData.SelectedItem != null) ? true : false;
         }
 
         #region ContextMenu
