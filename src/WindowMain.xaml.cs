@@ -528,11 +528,10 @@ namespace InteractiveApproach
                     bool turnVisible = true;
                     double coordinateY = point.Y;
                     coordinateY += faces[i].Point1.Y > point.Y ? distance : -distance;
-                    // Adding an empty vector leaves the point unchanged.
-                    Point3D tempMax = Point3D.Add(new Point3D(Math.Max(faces[i].Point1.X, faces[i].Point2.X), faces[i].Point1.Y, Math.Max(faces[i].Point1.Z, faces[i].Point2.Z)), new Vector3D());
-                    Point3D tempMin = Point3D.Add(new Point3D(Math.Min(faces[i].Point1.X, faces[i].Point2.X), faces[i].Point1.Y, Math.Min(faces[i].Point1.Z, faces[i].Point2.Z)), new Vector3D());
-                    Point3D tempMax_NotEqual = Point3D.Add(new Point3D(Math.Max(faces[i].Point1.X, faces[i].Point2.X), faces[i].Point1.Y, Math.Min(faces[i].Point1.Z, faces[i].Point2.Z)), new Vector3D());
-                    Point3D tempMin_NotEqual = Point3D.Add(new Point3D(Math.Min(faces[i].Point1.X, faces[i].Point2.X), faces[i].Point1.Y, Math.Max(faces[i].Point1.Z, faces[i].Point2.Z)), new Vector3D());
+                    Point3D tempMax = new Point3D(Math.Max(faces[i].Point1.X, faces[i].Point2.X), faces[i].Point1.Y, Math.Max(faces[i].Point1.Z, faces[i].Point2.Z));
+                    Point3D tempMin = new Point3D(Math.Min(faces[i].Point1.X, faces[i].Point2.X), faces[i].Point1.Y, Math.Min(faces[i].Point1.Z, faces[i].Point2.Z));
+                    Point3D tempMax_NotEqual = new Point3D(Math.Max(faces[i].Point1.X, faces[i].Point2.X), faces[i].Point1.Y, Math.Min(faces[i].Point1.Z, faces[i].Point2.Z));
+                    Point3D tempMin_NotEqual = new Point3D(Math.Min(faces[i].Point1.X, faces[i].Point2.X), faces[i].Point1.Y, Math.Max(faces[i].Point1.Z, faces[i].Point2.Z));
                     Point3D midpoint = tempMin + ((tempMax - tempMin) * 0.5);
 
                     if (point.X >= tempMin.X && point.X <= tempMax.X && point.Z >= tempMin.Z && point.Z <= tempMax.Z)
@@ -716,10 +715,10 @@ namespace InteractiveApproach
                     bool turnVisible = true;
                     double coordinateZ = point.Z;
                     coordinateZ += faces[i].Point1.Z > point.Z ? distance : -distance;
-                    Point3D tempMax = Point3D.Add(new Point3D(Math.Max(faces[i].Point1.X, faces[i].Point2.X), Math.Max(faces[i].Point1.Y, faces[i].Point2.Y), faces[i].Point1.Z), new Vector3D());
-                    Point3D tempMin = Point3D.Add(new Point3D(Math.Min(faces[i].Point1.X, faces[i].Point2.X), Math.Min(faces[i].Point1.Y, faces[i].Point2.Y), faces[i].Point1.Z), new Vector3D());
-                    Point3D tempMax_NotEqual = Point3D.Add(new Point3D(Math.Max(faces[i].Point1.X, faces[i].Point2.X), Math.Min(faces[i].Point1.Y, faces[i].Point2.Y), faces[i].Point1.Z), new Vector3D());
-                    Point3D tempMin_NotEqual = Point3D.Add(new Point3D(Math.Min(faces[i].Point1.X, faces[i].Point2.X), Math.Max(faces[i].Point1.Y, faces[i].Point2.Y), faces[i].Point1.Z), new Vector3D());
+                    Point3D tempMax = new Point3D(Math.Max(faces[i].Point1.X, faces[i].Point2.X), Math.Max(faces[i].Point1.Y, faces[i].Point2.Y), faces[i].Point1.Z);
+                    Point3D tempMin = new Point3D(Math.Min(faces[i].Point1.X, faces[i].Point2.X), Math.Min(faces[i].Point1.Y, faces[i].Point2.Y), faces[i].Point1.Z);
+                    Point3D tempMax_NotEqual = new Point3D(Math.Max(faces[i].Point1.X, faces[i].Point2.X), Math.Min(faces[i].Point1.Y, faces[i].Point2.Y), faces[i].Point1.Z);
+                    Point3D tempMin_NotEqual = new Point3D(Math.Min(faces[i].Point1.X, faces[i].Point2.X), Math.Max(faces[i].Point1.Y, faces[i].Point2.Y), faces[i].Point1.Z);
                     Point3D midpoint = tempMin + ((tempMax - tempMin) * 0.5);
 
                     if (point.X >= tempMin.X && point.X <= tempMax.X && point.Y >= tempMin.Y && point.Y <= tempMax.Y)
@@ -1092,12 +1091,11 @@ namespace InteractiveApproach
         private void BuildPoint(Point3D point, double size)
         {
             MeshBuilder meshBuilder = new MeshBuilder();
-            GeometryModel3D object3D = new GeometryModel3D();
             ModelUIElement3D object3DUI = new ModelUIElement3D();
 
             // Define the main properties of the element as per user preference.
-            meshBuilder.AddBox(new Point3D(point.X, point.Y, point.Z), size, size, size);
-            object3D = new GeometryModel3D(meshBuilder.ToMesh(false), Materials.Black);
+            meshBuilder.AddBox(point, size, size, size);
+            GeometryModel3D object3D = new GeometryModel3D(meshBuilder.ToMesh(false), Materials.Black);
             object3DUI.Model = object3D;
             object3DUI.MouseDown += ModelElementMouseDown;
             object3DUI.MouseEnter += ModelElementMouseEnter;
@@ -1123,7 +1121,7 @@ namespace InteractiveApproach
                 point.X = model.Bounds.X + (model.Bounds.SizeX * 0.5);
                 point.Y = model.Bounds.Y + (model.Bounds.SizeY * 0.5);
                 point.Z = model.Bounds.Z + (model.Bounds.SizeZ * 0.5);
-                point = ConvertRevertStandardScale(false, new Point3D(point.X, point.Y, point.Z), nadirPoint, idealPoint);
+                point = ConvertRevertStandardScale(false, point, nadirPoint, idealPoint);
                 for (int i = 0; i < currentSolutions.Count; i++)
                 {
                     if (AreDoubleValuesEqual(currentSolutions[i].OFValues.X, point.X))
@@ -1527,8 +1525,7 @@ namespace InteractiveApproach
                 // Unchecking the toggle ends region mode through the two-way binding on
                 // IsRegionToBeDefined.
                 tbtnDefineRegion.IsChecked = false;
-                Label label = labelDefinedRegion;
-                label.Content = String.Format("{0}{1} ; {2} ; {3}", label.Content, RoundNumber(regionPoint2.X), RoundNumber(regionPoint2.Y), RoundNumber(regionPoint2.Z));
+                labelDefinedRegion.Content = String.Format("{0}{1} ; {2} ; {3}", labelDefinedRegion.Content, RoundNumber(regionPoint2.X), RoundNumber(regionPoint2.Y), RoundNumber(regionPoint2.Z));
                 btnExploreFindSolution.Visibility = Visibility.Visible;
             }
         }
@@ -1867,21 +1864,14 @@ namespace InteractiveApproach
         {
             BitmapImage bitmapImage = new BitmapImage();
 
-            try
-            {
-                byte[] rawFileImage = File.ReadAllBytes(filePath);
-                MemoryStream stream = new MemoryStream(rawFileImage);
+            byte[] rawFileImage = File.ReadAllBytes(filePath);
+            MemoryStream stream = new MemoryStream(rawFileImage);
 
-                bitmapImage.BeginInit();
-                bitmapImage.StreamSource = stream;
-                bitmapImage.EndInit();
+            bitmapImage.BeginInit();
+            bitmapImage.StreamSource = stream;
+            bitmapImage.EndInit();
 
-                return bitmapImage;
-            }
-            catch (Exception)
-            {
-                throw;
-            }
+            return bitmapImage;
         }
 
         #endregion
@@ -1912,9 +1902,9 @@ namespace InteractiveApproach
         /// </summary>
         private void dgrdSolutionsData_ContextMenuOpening(object sender, ContextMenuEventArgs e)
         {
-            mnuiAddGraphicalRepresentation.IsEnabled = (currentSolutions.Count > 0 && dgrdSolutionsData.SelectedItem != null) ? true : false;
-            mnuiAddToSolutionComparer.IsEnabled = (currentSolutions.Count > 0 && dgrdSolutionsData.SelectedItem != null) ? true : false;
-            mnuiRemoveFromSolutionComparer.IsEnabled = (compareSolutions.Count > 0 && dgrdSolutionsData.SelectedItem != null) ? true : false;
+            mnuiAddGraphicalRepresentation.IsEnabled = currentSolutions.Count > 0 && dgrdSolutionsData.SelectedItem != null;
+            mnuiAddToSolutionComparer.IsEnabled = currentSolutions.Count > 0 && dgrdSolutionsData.SelectedItem != null;
+            mnuiRemoveFromSolutionComparer.IsEnabled = compareSolutions.Count > 0 && dgrdSolutionsData.SelectedItem != null;
         }
 
         #region ContextMenu
