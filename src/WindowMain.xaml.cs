@@ -48,9 +48,9 @@ namespace InteractiveApproach
         /// The colours are ARGB strings in the form #AARRGGBB, all fully opaque. Opacity comes from
         /// the sliders instead.
         /// </summary>
-        private string red = "#FF" + "FF" + "00" + "00";
-        private string yellow = "#FF" + "FF" + "FF" + "00";
-        private string green = "#FF" + "00" + "FF" + "00";
+        private string red = "#FFFF0000";
+        private string yellow = "#FFFFFF00";
+        private string green = "#FF00FF00";
         private List<Rectangular3DFace> faces = new List<Rectangular3DFace>();
 
         private bool _isRegionToBeDefined = false;
@@ -1501,7 +1501,7 @@ namespace InteractiveApproach
 
                     CubeVisual3D cube = new CubeVisual3D();
                     cube.Center = regionPoint1;
-                    cube.Fill = (Brush)new BrushConverter().ConvertFrom("#FF" + "00" + "00" + "FF");
+                    cube.Fill = (Brush)new BrushConverter().ConvertFrom("#FF0000FF");
                     cube.Height = 0;
                     cube.Width = 0;
                     cube.Length = 0;
