@@ -127,14 +127,14 @@ namespace InteractiveApproach
             // max has not been shifted, so distanceToAxis is removed again to measure the data
             // span. For example, min.X 0, distance 10 and max.X 100 give min.X -10 and a step of
             // (100-10+10)/4 = 25.
-            double result = (max.X - distanceToAxis - min.X) / 4;
-            double resultCoordinate = (maxCoordinate.X - minCoordinate.X) / 4;
+            double stepX = (max.X - distanceToAxis - min.X) / 4;
+            double stepXCoordinate = (maxCoordinate.X - minCoordinate.X) / 4;
             // The first tick snaps to a whole multiple of the step, truncating toward zero. For
             // example, (int)(-10/25) = 0, so the ticks fall at 0, 25, 50, 75 and 100.
-            double originX = ((int)(min.X / result)) * result;
+            double originX = ((int)(min.X / stepX)) * stepX;
             double originXCoordinate = minCoordinate.X;
 
-            for (double x = originX; x <= max.X; x += result)
+            for (double x = originX; x <= max.X; x += stepX)
             {
                 line3DPoints = new List<Point3D> 
                             { 
@@ -147,7 +147,7 @@ namespace InteractiveApproach
 
                 // Tick labels count up from minCoordinate in quarter-range steps, independent of
                 // the scene position x.
-                GeometryModel3D xModel3DGroup = TextCreator.CreateTextLabelModel3D(RoundValue(originXCoordinate).ToString(),
+                GeometryModel3D xValueLabel = TextCreator.CreateTextLabelModel3D(RoundValue(originXCoordinate).ToString(),
                                        Brushes.Black,
                                        true,
                                        FontSize,
@@ -155,20 +155,20 @@ namespace InteractiveApproach
                                        new Vector3D(1, 0, 0),
                                        new Vector3D(0, 1, 0));
 
-                group.Children.Add(xModel3DGroup);
+                group.Children.Add(xValueLabel);
 
-                originXCoordinate += resultCoordinate;
+                originXCoordinate += stepXCoordinate;
             }
 
             // X-label
-            GeometryModel3D xLabelModel3DGroup = TextCreator.CreateTextLabelModel3D("X-axis",
+            GeometryModel3D xLabel = TextCreator.CreateTextLabelModel3D("X-axis",
                                        Brushes.Black,
                                        true,
                                        FontSize,
                                        new Point3D((min.X + max.X) * 0.5, min.Y - FontSize * 6, min.Z),
                                        new Vector3D(1, 0, 0),
                                        new Vector3D(0, 1, 0));
-            group.Children.Add(xLabelModel3DGroup);
+            group.Children.Add(xLabel);
 
             // Y axis
             if (minMaxX)
@@ -206,14 +206,14 @@ namespace InteractiveApproach
                 builder.AddArrow(new Point3D(min.X, min.Y + 4, min.Z), new Point3D(min.X, min.Y + 2, min.Z), 1.0, 3.0, 18);
             }
 
-            double resultY = (max.Y - distanceToAxis - min.Y) / 4;
-            double resultYCoordinate = (maxCoordinate.Y - minCoordinate.Y) / 4;
+            double stepY = (max.Y - distanceToAxis - min.Y) / 4;
+            double stepYCoordinate = (maxCoordinate.Y - minCoordinate.Y) / 4;
             // The Y ticks follow the same rule as X: a quarter step snapped by truncation toward
             // zero.
-            double originY = ((int)(min.Y / resultY)) * resultY;
+            double originY = ((int)(min.Y / stepY)) * stepY;
             double originYCoordinate = minCoordinate.Y;
 
-            for (double y = originY; y <= max.Y; y += resultY)
+            for (double y = originY; y <= max.Y; y += stepY)
             {
                 line3DPoints = new List<Point3D>
                             { 
@@ -224,7 +224,7 @@ namespace InteractiveApproach
 
                 builder.AddTube(line3DPoints, LineThickness, 9, false);
 
-                GeometryModel3D yModel3DGroup = TextCreator.CreateTextLabelModel3D(RoundValue(originYCoordinate).ToString(),
+                GeometryModel3D yValueLabel = TextCreator.CreateTextLabelModel3D(RoundValue(originYCoordinate).ToString(),
                                        Brushes.Black,
                                        true,
                                        FontSize,
@@ -232,13 +232,13 @@ namespace InteractiveApproach
                                        new Vector3D(1, 0, 0),
                                        new Vector3D(0, 1, 0));
 
-                group.Children.Add(yModel3DGroup);
+                group.Children.Add(yValueLabel);
 
-                originYCoordinate += resultYCoordinate;
+                originYCoordinate += stepYCoordinate;
             }
 
             // Y-label
-            GeometryModel3D yLabelModel3DGroup = TextCreator.CreateTextLabelModel3D("Y-axis",
+            GeometryModel3D yLabel = TextCreator.CreateTextLabelModel3D("Y-axis",
                                        Brushes.Black,
                                        true,
                                        FontSize,
@@ -247,7 +247,7 @@ namespace InteractiveApproach
                                        new Vector3D(-1, 0, 0));
 
 
-            group.Children.Add(yLabelModel3DGroup);
+            group.Children.Add(yLabel);
 
             // Z axis
             if (minMaxX)
@@ -285,14 +285,14 @@ namespace InteractiveApproach
                 builder.AddArrow(new Point3D(min.X, min.Y, min.Z + 4), new Point3D(min.X, min.Y, min.Z + 2), 1.0, 3.0, 18);
             }
 
-            double resultZ = (max.Z - distanceToAxis - min.Z) / 4;
-            double resultZCoordinate = (maxCoordinate.Z - minCoordinate.Z) / 4;
-            double originZ = ((int)(min.Z / resultZ)) * resultZ;
+            double stepZ = (max.Z - distanceToAxis - min.Z) / 4;
+            double stepZCoordinate = (maxCoordinate.Z - minCoordinate.Z) / 4;
+            double originZ = ((int)(min.Z / stepZ)) * stepZ;
             double originZCoordinate = minCoordinate.Z;
 
             // Only Z adds double.Epsilon to the bound. Because Epsilon is tiny, this rarely saves
             // a final tick lost to accumulated rounding.
-            for (double z = originZ; z <= max.Z + double.Epsilon; z += resultZ)
+            for (double z = originZ; z <= max.Z + double.Epsilon; z += stepZ)
             {
                 line3DPoints = new List<Point3D> 
                             { 
@@ -303,20 +303,20 @@ namespace InteractiveApproach
 
                 builder.AddTube(line3DPoints, LineThickness, 9, false);
 
-                GeometryModel3D zModel3DGroup = TextCreator.CreateTextLabelModel3D(RoundValue(originZCoordinate).ToString(),
+                GeometryModel3D zValueLabel = TextCreator.CreateTextLabelModel3D(RoundValue(originZCoordinate).ToString(),
                                        Brushes.Black,
                                        true,
                                        FontSize,
                                        new Point3D(min.X - FontSize * 3, min.Y, z),
                                        new Vector3D(1, 0, 0),
                                        new Vector3D(0, 0, 1));
-                group.Children.Add(zModel3DGroup);
+                group.Children.Add(zValueLabel);
 
-                originZCoordinate += resultZCoordinate;
+                originZCoordinate += stepZCoordinate;
             }
 
             // Z-label
-            GeometryModel3D zLabelModel3DGroup = TextCreator.CreateTextLabelModel3D("Z-axis",
+            GeometryModel3D zLabel = TextCreator.CreateTextLabelModel3D("Z-axis",
                                        Brushes.Black,
                                        true,
                                        FontSize,
@@ -324,13 +324,13 @@ namespace InteractiveApproach
                                        new Vector3D(0, 0, 1),
                                        new Vector3D(1, 0, 0));
 
-            group.Children.Add(zLabelModel3DGroup);
+            group.Children.Add(zLabel);
 
             // All tubes and arrows go into one black mesh. The text labels are separate models in
             // the same group.
-            GeometryModel3D model3DGroup = new GeometryModel3D(builder.ToMesh(), Materials.Black);
+            GeometryModel3D axesModel = new GeometryModel3D(builder.ToMesh(), Materials.Black);
 
-            group.Children.Add(model3DGroup);
+            group.Children.Add(axesModel);
 
             _visualChild.Content = group;
         }

@@ -547,48 +547,48 @@ namespace InteractiveApproach
                                 }
                             }
                         }
-                        Point3D point1D = new Point3D(point.X + distance, faces[i].Point1.Y, point.Z + distance);
+                        Point3D point1 = new Point3D(point.X + distance, faces[i].Point1.Y, point.Z + distance);
                         Rectangular3DFace face1 = ObtainFaceColour(tempMax, point, faces[i].ColourHierarchy, faces[i].IsDisplayed);
                         face1.Point1 = tempMax;
-                        face1.Point2 = point1D;
+                        face1.Point2 = point1;
                         generatedFaces.Add(face1);
                         if (turnVisible)
                         {
-                            point1D.Y = coordinateY;
-                            Rectangular3DFace face2 = new Rectangular3DFace(new Point3D(tempMax.X, coordinateY, tempMax.Z), point1D, face1.Colour, face1.ColourHierarchy, face1.IsDisplayed);
+                            point1.Y = coordinateY;
+                            Rectangular3DFace face2 = new Rectangular3DFace(new Point3D(tempMax.X, coordinateY, tempMax.Z), point1, face1.Colour, face1.ColourHierarchy, face1.IsDisplayed);
                             generatedFaces.Add(face2);
                         }
-                        point1D = new Point3D(point.X - distance, faces[i].Point1.Y, point.Z - distance);
+                        point1 = new Point3D(point.X - distance, faces[i].Point1.Y, point.Z - distance);
                         face1 = ObtainFaceColour(tempMin, point, faces[i].ColourHierarchy, faces[i].IsDisplayed);
                         face1.Point1 = tempMin;
-                        face1.Point2 = point1D;
+                        face1.Point2 = point1;
                         generatedFaces.Add(face1);
                         if (turnVisible)
                         {
-                            point1D.Y = coordinateY;
-                            Rectangular3DFace face2 = new Rectangular3DFace(new Point3D(tempMin.X, coordinateY, tempMin.Z), point1D, face1.Colour, face1.ColourHierarchy, face1.IsDisplayed);
+                            point1.Y = coordinateY;
+                            Rectangular3DFace face2 = new Rectangular3DFace(new Point3D(tempMin.X, coordinateY, tempMin.Z), point1, face1.Colour, face1.ColourHierarchy, face1.IsDisplayed);
                             generatedFaces.Add(face2);
                         }
-                        point1D = new Point3D(point.X + distance, faces[i].Point1.Y, point.Z - distance);
+                        point1 = new Point3D(point.X + distance, faces[i].Point1.Y, point.Z - distance);
                         face1 = ObtainFaceColour(tempMax_NotEqual, point, faces[i].ColourHierarchy, faces[i].IsDisplayed);
                         face1.Point1 = tempMax_NotEqual;
-                        face1.Point2 = point1D;
+                        face1.Point2 = point1;
                         generatedFaces.Add(face1);
                         if (turnVisible)
                         {
-                            point1D.Y = coordinateY;
-                            Rectangular3DFace face2 = new Rectangular3DFace(new Point3D(tempMax_NotEqual.X, coordinateY, tempMax_NotEqual.Z), point1D, face1.Colour, face1.ColourHierarchy, face1.IsDisplayed);
+                            point1.Y = coordinateY;
+                            Rectangular3DFace face2 = new Rectangular3DFace(new Point3D(tempMax_NotEqual.X, coordinateY, tempMax_NotEqual.Z), point1, face1.Colour, face1.ColourHierarchy, face1.IsDisplayed);
                             generatedFaces.Add(face2);
                         }
-                        point1D = new Point3D(point.X - distance, faces[i].Point1.Y, point.Z + distance);
+                        point1 = new Point3D(point.X - distance, faces[i].Point1.Y, point.Z + distance);
                         face1 = ObtainFaceColour(tempMin_NotEqual, point, faces[i].ColourHierarchy, faces[i].IsDisplayed);
                         face1.Point1 = tempMin_NotEqual;
-                        face1.Point2 = point1D;
+                        face1.Point2 = point1;
                         generatedFaces.Add(face1);
                         if (turnVisible)
                         {
-                            point1D.Y = coordinateY;
-                            Rectangular3DFace face2 = new Rectangular3DFace(new Point3D(tempMin_NotEqual.X, coordinateY, tempMin_NotEqual.Z), point1D, face1.Colour, face1.ColourHierarchy, face1.IsDisplayed);
+                            point1.Y = coordinateY;
+                            Rectangular3DFace face2 = new Rectangular3DFace(new Point3D(tempMin_NotEqual.X, coordinateY, tempMin_NotEqual.Z), point1, face1.Colour, face1.ColourHierarchy, face1.IsDisplayed);
                             generatedFaces.Add(face2);
                         }
 
@@ -612,26 +612,26 @@ namespace InteractiveApproach
                                 }
                             }
                         }
-                        Point3D point1D = new Point3D(tempMin_NotEqual.X, faces[i].Point1.Y, point.Z + distance);
+                        Point3D point1 = new Point3D(tempMin_NotEqual.X, faces[i].Point1.Y, point.Z + distance);
                         Rectangular3DFace face1 = ObtainFaceColour(tempMax, point, faces[i].ColourHierarchy, faces[i].IsDisplayed);
                         face1.Point1 = tempMax;
-                        face1.Point2 = point1D;
+                        face1.Point2 = point1;
                         generatedFaces.Add(face1);
                         if (turnVisible)
                         {
-                            point1D.Y = coordinateY;
-                            Rectangular3DFace face2D = new Rectangular3DFace(new Point3D(tempMax.X, coordinateY, tempMax.Z), point1D, face1.Colour, face1.ColourHierarchy, face1.IsDisplayed);
-                            generatedFaces.Add(face2D);
+                            point1.Y = coordinateY;
+                            Rectangular3DFace face2 = new Rectangular3DFace(new Point3D(tempMax.X, coordinateY, tempMax.Z), point1, face1.Colour, face1.ColourHierarchy, face1.IsDisplayed);
+                            generatedFaces.Add(face2);
                         }
-                        point1D = new Point3D(tempMax.X, faces[i].Point1.Y, point.Z - distance);
+                        point1 = new Point3D(tempMax.X, faces[i].Point1.Y, point.Z - distance);
                         face1 = ObtainFaceColour(tempMin, point, faces[i].ColourHierarchy, faces[i].IsDisplayed);
                         face1.Point1 = tempMin;
-                        face1.Point2 = point1D;
+                        face1.Point2 = point1;
                         generatedFaces.Add(face1);
                         if (turnVisible)
                         {
-                            point1D.Y = coordinateY;
-                            Rectangular3DFace face2 = new Rectangular3DFace(new Point3D(tempMin.X, coordinateY, tempMin.Z), point1D, face1.Colour, face1.ColourHierarchy, face1.IsDisplayed);
+                            point1.Y = coordinateY;
+                            Rectangular3DFace face2 = new Rectangular3DFace(new Point3D(tempMin.X, coordinateY, tempMin.Z), point1, face1.Colour, face1.ColourHierarchy, face1.IsDisplayed);
                             generatedFaces.Add(face2);
                         }
 
@@ -655,26 +655,26 @@ namespace InteractiveApproach
                                     }
                                 }
                             }
-                            Point3D point1D = new Point3D(point.X + distance, faces[i].Point1.Y, tempMin.Z);
+                            Point3D point1 = new Point3D(point.X + distance, faces[i].Point1.Y, tempMin.Z);
                             Rectangular3DFace face1 = ObtainFaceColour(tempMax, point, faces[i].ColourHierarchy, faces[i].IsDisplayed);
                             face1.Point1 = tempMax;
-                            face1.Point2 = point1D;
+                            face1.Point2 = point1;
                             generatedFaces.Add(face1);
                             if (turnVisible)
                             {
-                                point1D.Y = coordinateY;
-                                Rectangular3DFace face2 = new Rectangular3DFace(new Point3D(tempMax.X, coordinateY, tempMax.Z), point1D, face1.Colour, face1.ColourHierarchy, face1.IsDisplayed);
+                                point1.Y = coordinateY;
+                                Rectangular3DFace face2 = new Rectangular3DFace(new Point3D(tempMax.X, coordinateY, tempMax.Z), point1, face1.Colour, face1.ColourHierarchy, face1.IsDisplayed);
                                 generatedFaces.Add(face2);
                             }
-                            point1D = new Point3D(point.X - distance, faces[i].Point1.Y, tempMax.Z);
+                            point1 = new Point3D(point.X - distance, faces[i].Point1.Y, tempMax.Z);
                             face1 = ObtainFaceColour(tempMin, point, faces[i].ColourHierarchy, faces[i].IsDisplayed);
                             face1.Point1 = tempMin;
-                            face1.Point2 = point1D;
+                            face1.Point2 = point1;
                             generatedFaces.Add(face1);
                             if (turnVisible)
                             {
-                                point1D.Y = coordinateY;
-                                Rectangular3DFace face2 = new Rectangular3DFace(new Point3D(tempMin.X, coordinateY, tempMin.Z), point1D, face1.Colour, face1.ColourHierarchy, face1.IsDisplayed);
+                                point1.Y = coordinateY;
+                                Rectangular3DFace face2 = new Rectangular3DFace(new Point3D(tempMin.X, coordinateY, tempMin.Z), point1, face1.Colour, face1.ColourHierarchy, face1.IsDisplayed);
                                 generatedFaces.Add(face2);
                             }
 
@@ -734,48 +734,48 @@ namespace InteractiveApproach
                                 }
                             }
                         }
-                        Point3D point1D = new Point3D(point.X + distance, point.Y + distance, faces[i].Point1.Z);
+                        Point3D point1 = new Point3D(point.X + distance, point.Y + distance, faces[i].Point1.Z);
                         Rectangular3DFace face1 = ObtainFaceColour(tempMax, point, faces[i].ColourHierarchy, faces[i].IsDisplayed);
                         face1.Point1 = tempMax;
-                        face1.Point2 = point1D;
+                        face1.Point2 = point1;
                         generatedFaces.Add(face1);
                         if (turnVisible)
                         {
-                            point1D.Z = coordinateZ;
-                            Rectangular3DFace face2 = new Rectangular3DFace(new Point3D(tempMax.X, tempMax.Y, coordinateZ), point1D, face1.Colour, face1.ColourHierarchy, face1.IsDisplayed);
+                            point1.Z = coordinateZ;
+                            Rectangular3DFace face2 = new Rectangular3DFace(new Point3D(tempMax.X, tempMax.Y, coordinateZ), point1, face1.Colour, face1.ColourHierarchy, face1.IsDisplayed);
                             generatedFaces.Add(face2);
                         }
-                        point1D = new Point3D(point.X - distance, point.Y - distance, faces[i].Point1.Z);
+                        point1 = new Point3D(point.X - distance, point.Y - distance, faces[i].Point1.Z);
                         face1 = ObtainFaceColour(tempMin, point, faces[i].ColourHierarchy, faces[i].IsDisplayed);
                         face1.Point1 = tempMin;
-                        face1.Point2 = point1D;
+                        face1.Point2 = point1;
                         generatedFaces.Add(face1);
                         if (turnVisible)
                         {
-                            point1D.Z = coordinateZ;
-                            Rectangular3DFace face2 = new Rectangular3DFace(new Point3D(tempMin.X, tempMin.Y, coordinateZ), point1D, face1.Colour, face1.ColourHierarchy, face1.IsDisplayed);
+                            point1.Z = coordinateZ;
+                            Rectangular3DFace face2 = new Rectangular3DFace(new Point3D(tempMin.X, tempMin.Y, coordinateZ), point1, face1.Colour, face1.ColourHierarchy, face1.IsDisplayed);
                             generatedFaces.Add(face2);
                         }
-                        point1D = new Point3D(point.X + distance, point.Y - distance, faces[i].Point1.Z);
+                        point1 = new Point3D(point.X + distance, point.Y - distance, faces[i].Point1.Z);
                         face1 = ObtainFaceColour(tempMax_NotEqual, point, faces[i].ColourHierarchy, faces[i].IsDisplayed);
                         face1.Point1 = tempMax_NotEqual;
-                        face1.Point2 = point1D;
+                        face1.Point2 = point1;
                         generatedFaces.Add(face1);
                         if (turnVisible)
                         {
-                            point1D.Z = coordinateZ;
-                            Rectangular3DFace face2 = new Rectangular3DFace(new Point3D(tempMax_NotEqual.X, tempMax_NotEqual.Y, coordinateZ), point1D, face1.Colour, face1.ColourHierarchy, face1.IsDisplayed);
+                            point1.Z = coordinateZ;
+                            Rectangular3DFace face2 = new Rectangular3DFace(new Point3D(tempMax_NotEqual.X, tempMax_NotEqual.Y, coordinateZ), point1, face1.Colour, face1.ColourHierarchy, face1.IsDisplayed);
                             generatedFaces.Add(face2);
                         }
-                        point1D = new Point3D(point.X - distance, point.Y + distance, faces[i].Point1.Z);
+                        point1 = new Point3D(point.X - distance, point.Y + distance, faces[i].Point1.Z);
                         face1 = ObtainFaceColour(tempMin_NotEqual, point, faces[i].ColourHierarchy, faces[i].IsDisplayed);
                         face1.Point1 = tempMin_NotEqual;
-                        face1.Point2 = point1D;
+                        face1.Point2 = point1;
                         generatedFaces.Add(face1);
                         if (turnVisible)
                         {
-                            point1D.Z = coordinateZ;
-                            Rectangular3DFace face2 = new Rectangular3DFace(new Point3D(tempMin_NotEqual.X, tempMin_NotEqual.Y, coordinateZ), point1D, face1.Colour, face1.ColourHierarchy, face1.IsDisplayed);
+                            point1.Z = coordinateZ;
+                            Rectangular3DFace face2 = new Rectangular3DFace(new Point3D(tempMin_NotEqual.X, tempMin_NotEqual.Y, coordinateZ), point1, face1.Colour, face1.ColourHierarchy, face1.IsDisplayed);
                             generatedFaces.Add(face2);
                         }
 
@@ -798,26 +798,26 @@ namespace InteractiveApproach
                                 }
                             }
                         }
-                        Point3D point1D = new Point3D(tempMin.X, point.Y + distance, faces[i].Point1.Z);
+                        Point3D point1 = new Point3D(tempMin.X, point.Y + distance, faces[i].Point1.Z);
                         Rectangular3DFace face1 = ObtainFaceColour(tempMax, point, faces[i].ColourHierarchy, faces[i].IsDisplayed);
                         face1.Point1 = tempMax;
-                        face1.Point2 = point1D;
+                        face1.Point2 = point1;
                         generatedFaces.Add(face1);
                         if (turnVisible)
                         {
-                            point1D.Z = coordinateZ;
-                            Rectangular3DFace face2D = new Rectangular3DFace(new Point3D(tempMax.X, tempMax.Y, coordinateZ), point1D, face1.Colour, face1.ColourHierarchy, face1.IsDisplayed);
-                            generatedFaces.Add(face2D);
+                            point1.Z = coordinateZ;
+                            Rectangular3DFace face2 = new Rectangular3DFace(new Point3D(tempMax.X, tempMax.Y, coordinateZ), point1, face1.Colour, face1.ColourHierarchy, face1.IsDisplayed);
+                            generatedFaces.Add(face2);
                         }
-                        point1D = new Point3D(tempMax.X, point.Y - distance, faces[i].Point1.Z);
+                        point1 = new Point3D(tempMax.X, point.Y - distance, faces[i].Point1.Z);
                         face1 = ObtainFaceColour(tempMin, point, faces[i].ColourHierarchy, faces[i].IsDisplayed);
                         face1.Point1 = tempMin;
-                        face1.Point2 = point1D;
+                        face1.Point2 = point1;
                         generatedFaces.Add(face1);
                         if (turnVisible)
                         {
-                            point1D.Z = coordinateZ;
-                            Rectangular3DFace face2 = new Rectangular3DFace(new Point3D(tempMin.X, tempMin.Y, coordinateZ), point1D, face1.Colour, face1.ColourHierarchy, face1.IsDisplayed);
+                            point1.Z = coordinateZ;
+                            Rectangular3DFace face2 = new Rectangular3DFace(new Point3D(tempMin.X, tempMin.Y, coordinateZ), point1, face1.Colour, face1.ColourHierarchy, face1.IsDisplayed);
                             generatedFaces.Add(face2);
                         }
 
@@ -841,26 +841,26 @@ namespace InteractiveApproach
                                     }
                                 }
                             }
-                            Point3D point1D = new Point3D(point.X + distance, tempMin.Y, faces[i].Point1.Z);
+                            Point3D point1 = new Point3D(point.X + distance, tempMin.Y, faces[i].Point1.Z);
                             Rectangular3DFace face1 = ObtainFaceColour(tempMax, point, faces[i].ColourHierarchy, faces[i].IsDisplayed);
                             face1.Point1 = tempMax;
-                            face1.Point2 = point1D;
+                            face1.Point2 = point1;
                             generatedFaces.Add(face1);
                             if (turnVisible)
                             {
-                                point1D.Z = coordinateZ;
-                                Rectangular3DFace face2 = new Rectangular3DFace(new Point3D(tempMax.X, tempMax.Y, coordinateZ), point1D, face1.Colour, face1.ColourHierarchy, face1.IsDisplayed);
+                                point1.Z = coordinateZ;
+                                Rectangular3DFace face2 = new Rectangular3DFace(new Point3D(tempMax.X, tempMax.Y, coordinateZ), point1, face1.Colour, face1.ColourHierarchy, face1.IsDisplayed);
                                 generatedFaces.Add(face2);
                             }
-                            point1D = new Point3D(point.X - distance, tempMax.Y, faces[i].Point1.Z);
+                            point1 = new Point3D(point.X - distance, tempMax.Y, faces[i].Point1.Z);
                             face1 = ObtainFaceColour(tempMin, point, faces[i].ColourHierarchy, faces[i].IsDisplayed);
                             face1.Point1 = tempMin;
-                            face1.Point2 = point1D;
+                            face1.Point2 = point1;
                             generatedFaces.Add(face1);
                             if (turnVisible)
                             {
-                                point1D.Z = coordinateZ;
-                                Rectangular3DFace face2 = new Rectangular3DFace(new Point3D(tempMin.X, tempMin.Y, coordinateZ), point1D, face1.Colour, face1.ColourHierarchy, face1.IsDisplayed);
+                                point1.Z = coordinateZ;
+                                Rectangular3DFace face2 = new Rectangular3DFace(new Point3D(tempMin.X, tempMin.Y, coordinateZ), point1, face1.Colour, face1.ColourHierarchy, face1.IsDisplayed);
                                 generatedFaces.Add(face2);
                             }
 
@@ -1178,7 +1178,7 @@ namespace InteractiveApproach
         private Rectangular3DFace ObtainFaceColour(Point3D previousFacePoint, Point3D point, byte previousFaceColourHierarchy, bool previousFaceIsDisplayed)
         {
             Point3D midpoint = new Point3D();
-            byte FaceColourHierarchy = 0;
+            byte axesAbove = 0;
             byte currentFaceColourHierarchy = 0;
             Rectangular3DFace newFace = new Rectangular3DFace();
 
@@ -1188,12 +1188,12 @@ namespace InteractiveApproach
             // (100, 100, 0) and point (50, 50, 50) give midpoint (75, 75, 25), which is above on X
             // and Y only, so the count is 2 and the piece is green.
             midpoint = previousFacePoint + ((point - previousFacePoint) * 0.5);
-            if (midpoint.X > point.X) { FaceColourHierarchy++; }
-            if (midpoint.Y > point.Y) { FaceColourHierarchy++; }
-            if (midpoint.Z > point.Z) { FaceColourHierarchy++; }
-            if (FaceColourHierarchy == 0 || FaceColourHierarchy == 3) { currentFaceColourHierarchy = 1; }
-            else if (FaceColourHierarchy == 1) { currentFaceColourHierarchy = 2; }
-            else if (FaceColourHierarchy == 2) { currentFaceColourHierarchy = 3; }
+            if (midpoint.X > point.X) { axesAbove++; }
+            if (midpoint.Y > point.Y) { axesAbove++; }
+            if (midpoint.Z > point.Z) { axesAbove++; }
+            if (axesAbove == 0 || axesAbove == 3) { currentFaceColourHierarchy = 1; }
+            else if (axesAbove == 1) { currentFaceColourHierarchy = 2; }
+            else if (axesAbove == 2) { currentFaceColourHierarchy = 3; }
             // A piece can only keep or lower the hierarchy of the face it came from. A red face
             // therefore never turns yellow or green again.
             if (currentFaceColourHierarchy > previousFaceColourHierarchy) { currentFaceColourHierarchy = previousFaceColourHierarchy; }
@@ -1801,7 +1801,7 @@ namespace InteractiveApproach
         /// </summary>
         private int CheckForDominance(Point3D point)
         {
-            int flag = 0;
+            int dominatingIndex = 0;
 
             for (int i = 2; i < currentPoints.Count; i++)
             {
@@ -1809,12 +1809,12 @@ namespace InteractiveApproach
                 {
                     if (currentPoints[i].Y > point.Y)
                     {
-                        if (currentPoints[i].Z > point.Z) { flag = i; }
+                        if (currentPoints[i].Z > point.Z) { dominatingIndex = i; }
                     }
                 }
             }
 
-            return flag;
+            return dominatingIndex;
         }
 
         #region Solutions Tab
@@ -1941,10 +1941,10 @@ namespace InteractiveApproach
         /// </summary>
         private void mnuiRemoveFromSolutionComparer_Click(object sender, RoutedEventArgs e)
         {
-            int selectedIndex = (dgrdSolutionsData.SelectedItem as Solution).Number;
+            int selectedNumber = (dgrdSolutionsData.SelectedItem as Solution).Number;
             for (int i = 0; i < compareSolutions.Count; i++)
             {
-                if (compareSolutions[i].Number == selectedIndex)
+                if (compareSolutions[i].Number == selectedNumber)
                 {
                     compareSolutions.RemoveAt(i);
                     i--;
