@@ -1270,12 +1270,12 @@ namespace InteractiveApproach
                             // The scene is created only once both reference points exist, because
                             // the coordinate labels need them. The coordinate system goes at index
                             // 0 so the frame and region cube can take the fixed indexes 1 and 2.
-                            cartesianCoordinates3D.BuildCartesianCoordinates3D(new Point3D(0, 0, 0), new Point3D(100, 100, 100), 7.5, nadirPoint, idealPoint);
+                            cartesianCoordinates3D.BuildCartesianCoordinates3D(nadirPointView, idealPointView, 7.5, nadirPoint, idealPoint);
                             // Add cartesian coordinates to the viewport.
                             viewport.Children.Insert(0, cartesianCoordinates3D);
 
                             // Build frame
-                            BuildFrame(new Point3D(0, 0, 0), new Point3D(100, 100, 100), 0.25);
+                            BuildFrame(nadirPointView, idealPointView, 0.25);
 
                             // Build first step object
                             BuildFirstStepObject();
